@@ -7,6 +7,7 @@ using System.Security.AccessControl;
 using System.Security.Cryptography;
 
 using MELLALOR.GALVARA.Euclidean.Polyhedrons;
+using MELLALOR.GALVARA.Extensions;
 
 using static System.Net.Mime.MediaTypeNames;
 

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MELLALOR.GALVARA.Extensions;
+using MELLALOR.GALVARA.Euclidean.Polyhedrons;
 using static MELLALOR.GALVARA.Euclidean.BoxFace;
 
 namespace MELLALOR.GALVARA.Euclidean
