@@ -70,6 +70,9 @@ namespace MELLALOR.GALVARA.Tests
 
             Assert.True(box.DoCollideWith(overlapping, 0.001));
             Assert.False(box.DoCollideWith(apart, 0.001));
+            Assert.True(box.DoCollideWith(Box(1, 0, 0, 5, 1, 1), 0.001));
+            Assert.True(box.DoCollideWith(Box(1.0005, 0, 0, 2, 1, 1), 0.001));
+            Assert.False(box.DoCollideWith(Box(1.002, 0, 0, 2, 1, 1), 0.001));
             Assert.True(box.DoCollideWith(new List<BoxQuery> { apart, overlapping }, 0.001));
             Assert.False(box.DoCollideWith(new List<BoxQuery>(), 0.001));
 
@@ -83,11 +86,17 @@ namespace MELLALOR.GALVARA.Tests
         {
             var first = Box(0, 0, 0, 1, 1, 2);
             var second = Box(1, 0, 0, 2, 1, 2);
-
             var union = first.GetOrientatedUnion(second, 0.001);
 
             Assert.Equal(4, union.Box.Volume, 6);
             Assert.All(first.Corners.Concat(second.Corners), p => Assert.True(union.Box.ClosestPoint(p).DistanceTo(p) < 1e-6));
+
+            var cube = Box(0, 0, 0, 1, 1, 1);
+            var longer = Box(1, 0, 0, 5, 1, 1);
+            union = cube.GetOrientatedUnion(longer, 0.001);
+
+            Assert.Equal(new Point3d(2.5, 0.5, 0.5), union.Box.Center);
+            Assert.All(cube.Corners.Concat(longer.Corners), p => Assert.True(union.Box.ClosestPoint(p).DistanceTo(p) < 1e-6));
         }
     }
 }

@@ -61,6 +61,12 @@ namespace MELLALOR.GALVARA.Tests
             Assert.Equal(8, box.Volume, 6);
             Assert.Equal(new[] { 1.0, 2, 4 }, new[] { box.X.Length, box.Y.Length, box.Z.Length }.OrderBy(l => l).Select(l => Math.Round(l, 6)));
             Assert.Equal(8, ((IReadOnlyList<Point3d>)corners).GetOrientatedBox(plane).Volume, 6);
+
+            // An uneven set: the box sits on the middle of the extents, not on the mean.
+            var uneven = new[] { new Point3d(0, 0, 0), new Point3d(1, 0, 0), new Point3d(10, 0, 0), new Point3d(0, 2, 1) };
+            var fitted = ((IReadOnlyList<Point3d>)uneven).GetOrientatedBox(Plane.WorldXY);
+            AssertClose(new Point3d(5, 1, 0.5), fitted.Center);
+            Assert.All(uneven, p => Assert.True(fitted.Contains(p)));
         }
 
         [Fact]
@@ -114,6 +120,8 @@ namespace MELLALOR.GALVARA.Tests
             Assert.Equal(8, polylineCurve.GetLength2(), 9);
             Assert.Equal(5, new LineCurve(new Point3d(0, 0, 0), new Point3d(3, 4, 0)).GetLength2(), 9);
             Assert.Equal(2 * Math.PI, new ArcCurve(new Circle(1)).GetLength2(), 9);
+            var halfCircle = new ArcCurve(new Arc(new Point3d(0, 0, 0), new Point3d(1, 1, 0), new Point3d(2, 0, 0)));
+            Assert.Equal(Math.PI, halfCircle.GetLength2(), 1e-3);
         }
 
         [Fact]
@@ -128,7 +136,9 @@ namespace MELLALOR.GALVARA.Tests
             Assert.True(bounds.Contains(new Box(bounds)));
             Assert.False(bounds.Contains(new Box(Plane.WorldXY, new Interval(0, 1), new Interval(0, 2), new Interval(0, 4))));
             Assert.True(bounds.DoCollideWith(new BoundingBox(new Point3d(0.5, 1, 1), new Point3d(4, 4, 4)), 0.001));
-            Assert.False(bounds.DoCollideWith(new BoundingBox(new Point3d(2, 0, 0), new Point3d(4, 4, 4)), 0.001));
+            Assert.True(bounds.DoCollideWith(new BoundingBox(new Point3d(1, 0, 0), new Point3d(4, 4, 4)), 0.001));
+            Assert.True(bounds.DoCollideWith(new BoundingBox(new Point3d(1.0005, 0, 0), new Point3d(4, 4, 4)), 0.001));
+            Assert.False(bounds.DoCollideWith(new BoundingBox(new Point3d(1.002, 0, 0), new Point3d(4, 4, 4)), 0.001));
 
             var box = new Box(Plane.WorldXY, new Interval(-1, 1), new Interval(0, 3), new Interval(2, 6));
             Assert.Equal((2, 3, 4), (box.XLength(), box.YLength(), box.ZLength()));

@@ -77,6 +77,16 @@ namespace MELLALOR.GALVARA.Tests
             Assert.Equal(4, mesh.Vertices.Count);
         }
 
+        [Fact]
+        public void Splitted_keeps_each_face_within_the_size_once()
+        {
+            var twoSquares = new Mesh2d(new[] { new Face2d(0, 1, 4, 3), new Face2d(1, 2, 5, 4) },
+                new[] { P(0, 0), P(1, 0), P(2, 0), P(0, 1), P(1, 1), P(2, 1) });
+
+            Assert.Equal((2, 2.0), (twoSquares.Splitted(5).Faces.Count, twoSquares.Splitted(5).GetArea()));
+            Assert.Equal((8, 2.0), (twoSquares.Splitted(0.5).Faces.Count, twoSquares.Splitted(0.5).GetArea()));
+        }
+
         // Corner angles pick the cut: a triangle by which angles reach 2π/7, a quad by whether
         // all reach π/3 and, if not, by which diagonal midpoint lies inside.
         [Theory]

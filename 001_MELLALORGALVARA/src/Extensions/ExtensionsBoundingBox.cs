@@ -59,10 +59,13 @@ namespace MELLALOR.GALVARA.Extensions
         /// </summary>
         /// <param name="boxA">First bounding box.</param>
         /// <param name="boxB">Second bounding box.</param>
+        /// <param name="tolerance">Boxes apart by up to this distance collide.</param>
         /// <returns>True if two bounding boxes collide, otherwise false.</returns>
         public static bool DoCollideWith(this BoundingBox boxA, BoundingBox boxB, double tolerance)
         {
-            // Boxes that only touch intersect with zero volume, so they do not count as colliding.
+            // Box A is grown by the tolerance, so boxes that touch, or are apart by less than the
+            // tolerance, intersect with some volume and collide.
+            boxA.Inflate(tolerance);
             var intersection = BoundingBox.Intersection(boxA, boxB);
             if (intersection.IsValid)
             {

@@ -33,9 +33,8 @@ namespace MELLALOR.GALVARA.Extensions
                 var length = curve.Domain.Max - curve.Domain.Min;
                 int NCount = 100;
                 var nCrv = new Polyline();
-                // The last sample falls one step before Domain.Max and the end point is never
-                // added, so the final segment is left out of the length.
-                for (int i = 0; i < NCount; i++)
+                // NCount + 1 samples, from Domain.Min to Domain.Max, so the last segment counts.
+                for (int i = 0; i <= NCount; i++)
                 {
                     nCrv.Add(curve.PointAt(curve.Domain.Min + i * length / NCount));
                 }

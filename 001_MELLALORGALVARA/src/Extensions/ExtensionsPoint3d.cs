@@ -257,8 +257,8 @@ namespace MELLALOR.GALVARA.Extensions
         }
         /// <summary>
         /// Best-fit box: eigenvectors of the point covariance give the axes, and the extents along
-        /// each axis set the box size. The box is centred on the mean, so for skewed point sets it
-        /// may not enclose every point, because the mean is not the middle of each extent.
+        /// each axis set the box size. The box is centred on the middle of the extents along each
+        /// axis, so it encloses every point.
         /// </summary>
         public static Box GetOrientatedBox(this IReadOnlyList<Point3d> points)
         {
@@ -354,7 +354,8 @@ namespace MELLALOR.GALVARA.Extensions
             // sign of cY. The y extent is still measured along cY.
             Vector3d n = cZ.Cross(cX).Normalized();
 
-            Rhino.Geometry.Plane plane = new Rhino.Geometry.Plane(average, cX, n);
+            Point3d center = Point3d.Origin + cX * x.Mid + cY * y.Mid + cZ * z.Mid;
+            Rhino.Geometry.Plane plane = new Rhino.Geometry.Plane(center, cX, n);
 
             Interval ux = new Interval(x.Length / -2.0, x.Length / 2.0);
             Interval uy = new Interval(y.Length / -2.0, y.Length / 2.0);
@@ -366,11 +367,10 @@ namespace MELLALOR.GALVARA.Extensions
 
         /// <summary>
         /// Same box construction using the given plane's axes. The plane's origin is ignored, and
-        /// the box is centred on the point mean.
+        /// the box is centred on the middle of the extents.
         /// </summary>
         public static Box GetOrientatedBox(this IReadOnlyList<Point3d> points, Plane planeInput)
         {
-            Point3d average = points.Average();
             Vector3d cX = planeInput.XAxis;
             Vector3d cY = planeInput.YAxis;
             Vector3d cZ = planeInput.ZAxis;
@@ -417,7 +417,8 @@ namespace MELLALOR.GALVARA.Extensions
 
             Vector3d n = cZ.Cross(cX).Normalized();
 
-            Rhino.Geometry.Plane plane = new Rhino.Geometry.Plane(average, cX, n);
+            Point3d center = Point3d.Origin + cX * x.Mid + cY * y.Mid + cZ * z.Mid;
+            Rhino.Geometry.Plane plane = new Rhino.Geometry.Plane(center, cX, n);
 
             Interval ux = new Interval(x.Length / -2.0, x.Length / 2.0);
             Interval uy = new Interval(y.Length / -2.0, y.Length / 2.0);

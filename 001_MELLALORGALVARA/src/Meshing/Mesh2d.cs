@@ -513,9 +513,10 @@ namespace MELLALOR.GALVARA.Meshing
         private void Split(double maxSize)
         {
             var faces = new Face2d[_faces.Count];
-            // Snapshot the original faces; the recursive splitters append new faces to _faces
-            // while this loop runs.
+            // Snapshot the original faces and start the list anew; the recursive splitters add
+            // each face within maxSize, split or not, once.
             _faces.CopyTo(faces);
+            _faces.Clear();
 
             for (int i = 0; i < faces.Length; i++)
             {
@@ -531,8 +532,7 @@ namespace MELLALOR.GALVARA.Meshing
             }
 
             // Runs backwards so RemoveAt does not shift the faces still to be checked. This
-            // removes every face above maxSize, including the original unsplit faces that precede
-            // the appended ones.
+            // removes every face above maxSize.
             for (var i = _faces.Count - 1; i >= 0; i--)
             {
                 var face = _faces[i];
