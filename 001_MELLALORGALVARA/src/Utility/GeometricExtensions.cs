@@ -109,7 +109,7 @@ namespace MELLALOR.GALVARA.Utility
         /// Sets the dimensions of the representative mesh-profile w.r.t. alignment flag. The negation of the intervals (XY) give the local offsets.
         /// </summary>
         /// <exception cref="NotImplementedException"></exception>
-        public static (Interval IntervalX, Interval IntervalY) GetSizesWithAlignment(double width, double heigth, Alignment alignment)
+        public static (Interval IntervalX, Interval IntervalY) GetSizesWithAlignment(this double width, double heigth, Alignment alignment)
         {
             (Interval IntervalX, Interval IntervalY) bb = GetBoundingSizes(width, heigth);
 

@@ -1,10 +1,8 @@
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
 using System;
 using System.Drawing;
 using System.Linq;
-using MELLALOR.GALVARA.Constructors.Bim;
 using MELLALOR.GALVARA.Extensions;
 using MELLALOR.GALVARA.Utility;
 

@@ -1,0 +1,3 @@
+using System;
+
+return GrasshopperHost.Host.Run(args, Console.Out);
