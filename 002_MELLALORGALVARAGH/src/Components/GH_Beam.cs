@@ -86,9 +86,10 @@ namespace MELLALOR.GALVARA.GH.Components
             // it past line.To. For example, length 5 with S=0.2 and E=0.3 gives a domain from -0.2
             // to 5.3.
             Interval xDomain = new Interval(-offsetStart, (line.Length + offsetEnd));
-            // Width interval ends are negated on the plane Y axis, which mirrors the width side.
-            // Dx then shifts the section along Y.
-            Interval yDomain = new Interval(-profileIntervals.widthInterval.T0 + Dx, -profileIntervals.widthInterval.T1 + Dx);
+            // The width interval is negated on the plane Y axis, which mirrors the width side; its
+            // ends swap so that it still increases, as a valid Box needs. Dx then shifts the
+            // section along Y.
+            Interval yDomain = new Interval(-profileIntervals.widthInterval.T1 + Dx, -profileIntervals.widthInterval.T0 + Dx);
             Interval zDomain = new Interval(profileIntervals.heigthInterval.T0 + Dy, profileIntervals.heigthInterval.T1 + Dy);
 
 

@@ -85,7 +85,7 @@ namespace MELLALOR.GALVARA.GH.Components
 
             // The box lies along the line from -S to length+E, the same as in the Beam component.
             Interval xDomain = new Interval(-offsetStart, (line.Length + offsetEnd));
-            Interval yDomain = new Interval(-widthInterval.T0 + Dx, -widthInterval.T1 + Dx);
+            Interval yDomain = new Interval(-widthInterval.T1 + Dx, -widthInterval.T0 + Dx);
             Interval zDomain = new Interval(heigthInterval.T0 + Dy, heigthInterval.T1 + Dy);
 
             Box beam = new Box(plane, xDomain, yDomain, zDomain);

@@ -78,7 +78,7 @@ namespace MELLALOR.GALVARA.GH.Components
 
             // The length runs along plane Z from -S to L+E.
             Interval xDomain = new Interval(-offsetStart, (length + offsetEnd));
-            Interval yDomain = new Interval(-widthInterval.T0 + Dx, -widthInterval.T1 + Dx);
+            Interval yDomain = new Interval(-widthInterval.T1 + Dx, -widthInterval.T0 + Dx);
             Interval zDomain = new Interval(heigthInterval.T0 + Dy, heigthInterval.T1 + Dy);
 
             // Domain order differs from the line-based components: width goes on plane X, height
