@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Grasshopper.Kernel;
 using GrasshopperHost;
@@ -45,6 +46,78 @@ namespace MELLALOR.GALVARA.Tests
             var plane = Output<Plane>(beam, 2);
             Assert.Equal(Point3d.Origin, plane.Origin);
             Assert.Equal((Vector3d.YAxis, Vector3d.ZAxis), (plane.XAxis, plane.YAxis));
+        }
+
+        [Fact]
+        public void Beam_alignment_and_offsets_shift_the_section_and_stretch_the_length()
+        {
+            // TopLeft puts the section on the plane's +Y and +Z sides; Dx and Dy shift it further.
+            var beam = Solve("Beam", "L=0,0,0;5,0,0", "W=0.2", "H=0.4", "A=8", "Dx=0.1", "Dy=0.05", "S=0.2", "E=0.3");
+
+            AssertBounds(Output<Box>(beam, 0).BoundingBox, -0.2, 0.1, 0.05, 5.3, 0.3, 0.45);
+            var line = Output<Line>(beam, 1);
+            Assert.True(line.From.DistanceTo(new Point3d(-0.2, 0.2, 0.25)) < 1e-9 && line.To.DistanceTo(new Point3d(5.3, 0.2, 0.25)) < 1e-9);
+            Assert.Equal(line.From, Output<Plane>(beam, 2).Origin);
+        }
+
+        [Fact]
+        public void Beam_rotation_turns_the_section_about_the_line()
+        {
+            var beam = Solve("Beam", "L=0,0,0;5,0,0", "W=0.2", "H=0.4", "R=" + Math.PI / 2);
+
+            AssertBounds(Output<Box>(beam, 0).BoundingBox, 0, -0.2, -0.1, 5, 0.2, 0.1);
+            Assert.True((Output<Plane>(beam, 2).XAxis - Vector3d.ZAxis).Length < 1e-9);
+        }
+
+        [Theory]
+        [InlineData("1,1,0;1,1,3", -1)]
+        [InlineData("1,1,3;1,1,0", 1)]
+        public void A_vertical_beam_takes_the_column_plane(string line, double yAxisX)
+        {
+            var column = Solve("Beam", "L=" + line, "W=0.2", "H=0.4");
+
+            AssertBounds(Output<Box>(column, 0).BoundingBox, 0.8, 0.9, 0, 1.2, 1.1, 3);
+            var plane = Output<Plane>(column, 2);
+            Assert.Equal((Vector3d.YAxis, new Vector3d(yAxisX, 0, 0)), (plane.XAxis, plane.YAxis));
+        }
+
+        [Fact]
+        public void BeamWithAlignVector_turns_the_height_along_the_vector_and_needs_it()
+        {
+            var beam = Solve("BeamWithAlignVector", "L=0,0,0;5,0,0", "W=0.2", "H=0.4", "AV=0,1,0", "Dx=0.1");
+
+            AssertBounds(Output<Box>(beam, 0).BoundingBox, 0, -0.2, 0, 5, 0.2, 0.2);
+            Assert.Equal(new Line(new Point3d(0, 0, 0.1), new Point3d(5, 0, 0.1)), Output<Line>(beam, 1));
+            Assert.Equal((Vector3d.ZAxis, -Vector3d.YAxis), (Output<Plane>(beam, 2).XAxis, Output<Plane>(beam, 2).YAxis));
+
+            var withoutVector = Solve("BeamWithAlignVector", "L=0,0,0;5,0,0", "W=0.2", "H=0.4");
+            Assert.All(withoutVector.Outputs, o => Assert.Empty(o.Data));
+        }
+
+        [Fact]
+        public void BeamWithPlane_runs_its_length_along_the_plane_normal_and_gives_the_plane_back()
+        {
+            var beam = Solve("BeamWithPlane", "P=1,2,3", "L=3", "W=0.2", "H=0.4", "S=0.5", "E=1");
+
+            AssertBounds(Output<Box>(beam, 0).BoundingBox, 0.9, 1.8, 2.5, 1.1, 2.2, 7);
+            Assert.Equal(new Line(new Point3d(1, 2, 2.5), new Point3d(1, 2, 7)), Output<Line>(beam, 1));
+            Assert.Equal(new Plane(new Point3d(1, 2, 3), Vector3d.XAxis, Vector3d.YAxis), Output<Plane>(beam, 2));
+        }
+
+        [Fact]
+        public void CylinderBeam_gives_a_capped_solid_moved_by_Dx_as_the_beams_are()
+        {
+            var cylinder = Solve("CylinderBeam", "L=0,0,0;5,0,0", "D=0.2", "Dx=0.1", "S=1", "E=2");
+
+            var brep = Output<Brep>(cylinder, 0);
+            Assert.True(brep.IsSolid);
+            AssertBounds(brep.GetBoundingBox(true), -1, 0, -0.1, 7, 0.2, 0.1);
+            Assert.Equal(new Line(new Point3d(-1, 0.1, 0), new Point3d(7, 0.1, 0)), Output<Line>(cylinder, 1));
+            var plane = Output<Plane>(cylinder, 2);
+            Assert.Equal((new Point3d(-1, 0.1, 0), Vector3d.YAxis, Vector3d.ZAxis), (plane.Origin, plane.XAxis, plane.YAxis));
+
+            var beam = Solve("Beam", "L=0,0,0;5,0,0", "W=0.2", "H=0.2", "Dx=0.1");
+            Assert.Equal(Output<Box>(beam, 0).Center.Y, plane.Origin.Y, 9);
         }
     }
 }

@@ -68,7 +68,9 @@ namespace MELLALOR.GALVARA.GH.Components
             // The start offset extends the beam backwards and the end offset forwards, so with
             // length 5, S = 1 and E = 2 the interval is [-1, 7], a length of 8.
             Interval intervalx = new Interval(0 - Dss, L.Length + Dse);
-            Interval intervaly = new Interval(X.T0 + DX, X.T1 + DX);
+            // DX is taken off here because the origin shift below negates the Y bounds, so the
+            // section moves by +DX along the plane's Y axis, as in the beam components.
+            Interval intervaly = new Interval(X.T0 - DX, X.T1 - DX);
             Interval intervalz = new Interval(Y.T0 + DY, Y.T1 + DY);
 
             // The origin moves by half the sum of each interval's bounds, which is the interval's
