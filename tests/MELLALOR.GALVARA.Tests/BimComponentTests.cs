@@ -119,5 +119,65 @@ namespace MELLALOR.GALVARA.Tests
             var beam = Solve("Beam", "L=0,0,0;5,0,0", "W=0.2", "H=0.2", "Dx=0.1");
             Assert.Equal(Output<Box>(beam, 0).Center.Y, plane.Origin.Y, 9);
         }
+
+        private const string LShape = "PL=0,0,0;2,0,0;2,1,0;1,1,0;1,2,0;0,2,0;0,0,0";
+
+        private static double TriangleArea(Mesh mesh, MeshFace face) =>
+            0.5 * Vector3d.CrossProduct(mesh.Vertices[face.B] - mesh.Vertices[face.A], mesh.Vertices[face.C] - mesh.Vertices[face.A]).Length;
+
+        [Fact]
+        public void Slab_covers_a_concave_outline_top_and_bottom_with_one_quad_per_side()
+        {
+            var slab = Solve("Slab", LShape, "T=0.5");
+
+            var mesh = Output<Mesh>(slab, 0);
+            var plane = Output<Plane>(slab, 1);
+            Assert.True(Math.Abs(plane.ZAxis.Z) > 1 - 1e-9);
+            var triangles = mesh.Faces.Where(f => f.IsTriangle).ToList();
+            Assert.Equal(8, triangles.Count);
+            Assert.Equal(6, mesh.Faces.QuadCount);
+            Assert.Equal(6, triangles.Sum(f => TriangleArea(mesh, f)), 9);
+            // TopTop: the outline is the top; the slab runs one thickness back along the normal.
+            var heights = mesh.Vertices.Select(v => (double)v.Z * plane.ZAxis.Z).Distinct().OrderBy(z => z);
+            Assert.Equal(new[] { -0.5, 0 }, heights.Select(z => Math.Round(z, 6)));
+        }
+
+        [Theory]
+        [InlineData(0, 0, -0.2)]
+        [InlineData(1, 0, -0.1)]
+        [InlineData(2, 0, 0)]
+        [InlineData(2, 1, 1)]
+        public void Slab_alignment_and_Dz_shift_it_along_the_plane_normal(int alignment, double dz, double shift)
+        {
+            var slab = Solve("Slab", "PL=0,0,0;4,0,0;4,3,0;0,3,0;0,0,0", "T=0.2", "SlabAlignment=" + alignment, "Dz=" + dz);
+
+            var mesh = Output<Mesh>(slab, 0);
+            var normal = Output<Plane>(slab, 1).ZAxis;
+            Assert.Equal((18, 8), (mesh.Vertices.Count, mesh.Faces.Count));
+            var along = mesh.Vertices.Select(v => new Vector3d(v) * normal).ToList();
+            Assert.Equal(shift, along.Min(), 6);
+            Assert.Equal(shift + 0.2, along.Max(), 6);
+        }
+
+        public static TheoryData<Curve, string> BadCurves => new TheoryData<Curve, string>
+        {
+            { new PolylineCurve(new[] { Point3d.Origin, Point3d.Origin }), "Curve is not valid." },
+            { new PolylineCurve(new[] { new Point3d(0, 0, 0), new Point3d(4, 0, 0), new Point3d(4, 3, 0) }), "Curve is not closed." },
+            { new ArcCurve(new Circle(1)), "Curve is not polyline." },
+            { new PolylineCurve(new[] { new Point3d(0, 0, 0), new Point3d(4, 0, 0), new Point3d(4, 3, 0), new Point3d(0, 0, 0) }).ToNurbsCurve(),
+              "Failed to converd curve to polyline." },
+        };
+
+        [Theory]
+        [MemberData(nameof(BadCurves))]
+        public void Slab_refuses_a_curve_that_is_not_a_closed_valid_PolylineCurve(Curve curve, string message)
+        {
+            var slab = PluginTests.Make("Slab");
+            slab.Inputs[0].Value = curve;
+            slab.Solve();
+
+            Assert.Equal((GH_RuntimeMessageLevel.Error, message), Assert.Single(slab.RuntimeMessages));
+            Assert.All(slab.Outputs, o => Assert.Empty(o.Data));
+        }
     }
 }
