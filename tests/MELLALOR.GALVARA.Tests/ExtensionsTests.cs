@@ -38,6 +38,10 @@ namespace MELLALOR.GALVARA.Tests
             Assert.Equal(-Vector3d.ZAxis, ((IReadOnlyList<Point3d>)Square.Reverse().ToArray()).Normal());
             Assert.True(((IReadOnlyList<Point3d>)Square).AreCoplanar(1e-9));
             Assert.False(((IReadOnlyList<Point3d>)Square.Append(new Point3d(1, 1, 0.1)).ToArray()).AreCoplanar(1e-3));
+            // Collinear first points: the plane comes from the first point off their line.
+            var collinearFirst = new[] { new Vector3d(0, 0, 0), new Vector3d(1, 0, 0), new Vector3d(2, 0, 0), new Vector3d(2, 1, 0), new Vector3d(0, 1, 1) };
+            Assert.False(((IReadOnlyList<Vector3d>)collinearFirst).AreCoplanar(1e-6));
+            Assert.True(((IReadOnlyList<Vector3d>)collinearFirst.Take(4).ToArray()).AreCoplanar(1e-6));
 
             var unique = new[] { Square[0], Square[1], new Point3d(2.0001, 0, 0), Square[0] }.GetUniquePoints(0.001);
             Assert.Equal(new[] { Square[0], Square[1] }, unique);
@@ -67,6 +71,11 @@ namespace MELLALOR.GALVARA.Tests
             var fitted = ((IReadOnlyList<Point3d>)uneven).GetOrientatedBox(Plane.WorldXY);
             AssertClose(new Point3d(5, 1, 0.5), fitted.Center);
             Assert.All(uneven, p => Assert.True(fitted.Contains(p)));
+
+            // Equal spreads along two axes: the axes stay perpendicular and the box holds every point.
+            var octagon = Enumerable.Range(0, 8).Select(i => new Point3d(3 * Math.Cos(i * Math.PI / 4) + 1, 3 * Math.Sin(i * Math.PI / 4) + 2, i % 2 * 0.5)).ToArray();
+            var round = ((IReadOnlyList<Point3d>)octagon).GetOrientatedBox();
+            Assert.All(octagon, p => Assert.True(round.ClosestPoint(p).DistanceTo(p) < 1e-9));
         }
 
         [Fact]
@@ -106,6 +115,7 @@ namespace MELLALOR.GALVARA.Tests
             Assert.Equal(new Point3d(1, 0, 0), new[] { polyline }.GetMoved(new Vector3d(1, 0, 0))[0][0]);
             Assert.Equal(Vector3d.ZAxis, polyline.Normal());
             Assert.Equal(4, Math.Abs(polyline.ToPolygon2d(new Plane(new Point3d(5, 5, 0), Vector3d.ZAxis)).Area()), 9);
+            Assert.Equal(new Point2d(-3, -3), polyline.ToPolygon2d(new Plane(new Point3d(5, 5, 0), Vector3d.XAxis, Vector3d.YAxis)).Vertices[2]);
 
             var mesh = new Mesh();
             foreach (var p in Square) mesh.Vertices.Add(p);
@@ -144,7 +154,7 @@ namespace MELLALOR.GALVARA.Tests
             Assert.Equal((2, 3, 4), (box.XLength(), box.YLength(), box.ZLength()));
 
             var transform = ExtensionsTransform.From(new Point3d(1, 2, 3), new Vector3d(2, 0, 0), new Vector3d(0, 0, 5));
-            Assert.Equal(new Point3d(2, 3, 4), transform * new Point3d(1, 1, 1));
+            Assert.Equal(new Point3d(0, -1, -2), transform * new Point3d(1, 1, 1));
             var turned = ExtensionsTransform.From(Point3d.Origin, new Vector3d(0, 1, 0), new Vector3d(0, 0, 1));
             AssertClose(new Point3d(1, 0, 0), turned * new Point3d(0, 1, 0));
             AssertClose(new Point3d(0, 1, 0), turned * new Point3d(-1, 0, 0));

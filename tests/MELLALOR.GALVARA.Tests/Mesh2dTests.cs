@@ -70,6 +70,7 @@ namespace MELLALOR.GALVARA.Tests
             var split = mesh.Splitted(0.5);
 
             Assert.Equal(16, split.Faces.Count);
+            Assert.Equal(16 * 4, split.Edges.Count);
             Assert.Equal(4, split.GetArea(), 9);
             Assert.Equal(P(2, 0.5), split.GetMean());
             ShapeTests.AssertMoments(mesh.AreaMoments(), split.AreaMoments());

@@ -38,6 +38,12 @@ namespace MELLALOR.GALVARA.Tests
                 Assert.Equal(Square, copy.ToArray());
                 Assert.Equal(polygon.Area(), copy.Area(), 9);
             }
+
+            // A polygon loaded from JSON has tolerance 0, which rounding would fail: its clone is not rechecked.
+            var tilted = new Plane(new Point3d(0.1, 0.2, 0.3), new Vector3d(1, 0.3, 0.7), new Vector3d(-0.2, 1, 0.4));
+            var rounded = new PlanarPolygon3d(new[] { tilted.PointAt(0, 0), tilted.PointAt(2.1, 0), tilted.PointAt(2.3, 1.7), tilted.PointAt(0.3, 1.9) }, 1e-6);
+            var loaded = JsonHelper.FromJson<PlanarPolygon3d>(rounded.ToJsonText(false), false);
+            Assert.Equal(rounded.Area(), ((PlanarPolygon3d)loaded.Clone()).Area(), 9);
         }
 
         [Fact]
@@ -45,6 +51,8 @@ namespace MELLALOR.GALVARA.Tests
         {
             var raised = Square.Select(p => p == Square[3] ? p + new Vector3d(0, 0, 0.1) : p).ToArray();
             Assert.Contains("not coplanar", Assert.Throws<ArgumentException>(() => new PlanarPolygon3d(raised, 1e-3)).Message);
+            var collinearFirst = new[] { new Point3d(0, 0, 0), new Point3d(1, 0, 0), new Point3d(2, 0, 0), new Point3d(2, 1, 0), new Point3d(0, 1, 1) };
+            Assert.Contains("not coplanar", Assert.Throws<ArgumentException>(() => new PlanarPolygon3d(collinearFirst, 1e-6)).Message);
 
             var bowTie = new[] { new Point3d(0, 0, 0), new Point3d(2, 2, 0), new Point3d(2, 0, 0), new Point3d(0, 2, 0) };
             Assert.Contains("intersect", Assert.Throws<ArgumentException>(() => new PlanarPolygon3d(bowTie, 1e-6)).Message);

@@ -40,6 +40,11 @@ namespace MELLALOR.GALVARA.Tests
             Assert.Equal(4 * 8 / 12.0, moments.mx, 9);
             Assert.Equal(2 * 64 / 12.0, moments.my, 9);
             Assert.Equal(0, moments.area, 9);
+
+            // Concave at B, so diagonal AC runs outside: triangle ABC is taken off CDA.
+            var concave = new Quad2d(P(4, 0), P(1, 1), P(0, 4), P(0, 0));
+            Assert.Equal(4, concave.Area, 9);
+            Assert.True(concave.Mid.DistanceTo(P(1, 1)) < 1e-9);
         }
 
         [Fact]

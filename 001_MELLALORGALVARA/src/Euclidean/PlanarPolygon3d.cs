@@ -196,10 +196,10 @@ namespace MELLALOR.GALVARA.Euclidean
         /// <returns>A copy of the current polygon object.</returns>
         public object Clone()
         {
-            // Runs the full constructor again, so the copy is revalidated and its derived data
-            // rebuilt. A polygon loaded from JSON has CoplanarTolerance 0 and is checked against
-            // that.
-            return new PlanarPolygon3d(_points, CoplanarTolerance);
+            // The points already passed the coplanarity check (or came from JSON, with
+            // CoplanarTolerance 0, which ordinary rounding would fail), so the copy only rebuilds
+            // its derived data and keeps the tolerance.
+            return new PlanarPolygon3d(_points) { CoplanarTolerance = CoplanarTolerance };
         }
 
         /// <summary>

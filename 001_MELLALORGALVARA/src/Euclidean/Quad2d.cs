@@ -1,4 +1,5 @@
 using Rhino.Geometry;
+using System;
 using System.Collections.Generic;
 using MELLALOR.GALVARA.Extensions;
 
@@ -48,15 +49,15 @@ namespace MELLALOR.GALVARA.Euclidean
         }
 
         /// <summary>
-        /// Splits along diagonal AC and adds two unsigned triangle areas; a unit square gives 0.5 +
-        /// 0.5 = 1.
+        /// Splits along diagonal AC and adds two signed triangle areas; a unit square gives 0.5 +
+        /// 0.5 = 1. With a reflex corner at B or D, AC runs outside and one triangle is taken off.
         /// </summary>
         public static double GetArea(Point2d a, Point2d b, Point2d c, Point2d d)
         {
-            var area1 = Triangle2d.GetArea(a, b, c);
-            var area2 = Triangle2d.GetArea(c, d, a);
+            var area1 = (b - a).CrossProduct(c - a) / 2.0;
+            var area2 = (d - c).CrossProduct(a - c) / 2.0;
 
-            return area1 + area2;
+            return Math.Abs(area1 + area2);
         }
 
         public static (double mx, double my, double area) GetAreaMoments(Point2d a, Point2d b, Point2d c, Point2d d)
@@ -175,9 +176,10 @@ namespace MELLALOR.GALVARA.Euclidean
                         tri1.SplitRecursive(shapes, maxSize);
                         tri2.SplitRecursive(shapes, maxSize);
                     }
-                    else if (!inside1 && inside2)
+                    else
                     {
-                        // quad2 is concave with convex part between A and C.
+                        // quad2 is concave with convex part between A and C, or neither midpoint
+                        // is inside, as in a crossing quad.
                         // cut the quad to two triangles along line BD
                         var tri1 = new Triangle2d(A, B, D);
                         var tri2 = new Triangle2d(D, B, C);
@@ -190,16 +192,17 @@ namespace MELLALOR.GALVARA.Euclidean
         }
 
         /// <summary>
-        /// Area-weighted centroid of triangles p1p2p3 and p3p4p1. For a unit square, (2/3, 1/3) and
-        /// (1/3, 2/3) each weigh 0.5, giving (0.5, 0.5). A zero total area divides by zero.
+        /// Centroid of triangles p1p2p3 and p3p4p1 weighted by their signed areas, so a triangle
+        /// outside a concave quad is taken off. For a unit square, (2/3, 1/3) and (1/3, 2/3) each
+        /// weigh 0.5, giving (0.5, 0.5). A zero total area divides by zero.
         /// </summary>
         public static Point2d GetMid(Point2d p1, Point2d p2, Point2d p3, Point2d p4)
         {
             var triangle1Mid = Triangle2d.GetMid(p1, p2, p3);
-            var triangle1Area = Triangle2d.GetArea(p1, p2, p3);
+            var triangle1Area = (p2 - p1).CrossProduct(p3 - p1) / 2.0;
 
             var triangle2Mid = Triangle2d.GetMid(p3, p4, p1);
-            var triangle2Area = Triangle2d.GetArea(p3, p4, p1);
+            var triangle2Area = (p4 - p3).CrossProduct(p1 - p3) / 2.0;
 
             return triangle1Mid * triangle1Area / (triangle1Area + triangle2Area) + 
                    triangle2Mid * triangle2Area / (triangle1Area + triangle2Area);

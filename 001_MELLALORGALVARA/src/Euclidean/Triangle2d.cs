@@ -41,7 +41,8 @@ namespace MELLALOR.GALVARA.Euclidean
             if (lProduct == 0.0)
                 return 0.0;
 
-            return 0.5 * lProduct * Math.Sin(Math.Acos(a.DotProduct(b) / lProduct));
+            // Rounding can push the cosine just past ±1 for collinear points, where Acos gives NaN.
+            return 0.5 * lProduct * Math.Sin(Math.Acos(Math.Clamp(a.DotProduct(b) / lProduct, -1.0, 1.0)));
         }
 
         /// <summary>

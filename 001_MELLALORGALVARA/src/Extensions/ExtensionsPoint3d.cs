@@ -183,7 +183,7 @@ namespace MELLALOR.GALVARA.Extensions
 
         /// <summary>
         /// Every point is tested against the plane of the first three. If those three are
-        /// collinear, ab x ac is degenerate, and the results are not meaningful. The tolerance
+        /// collinear, the first later point off line ab takes the third one's place. The tolerance
         /// bounds a volume-like triple product, not a distance, so it scales with point spacing.
         /// </summary>
         public static bool AreCoplanar(this IReadOnlyList<Point3d> points, double tolerance)
@@ -197,6 +197,7 @@ namespace MELLALOR.GALVARA.Extensions
 
             Vector3d ab = b - a;
             Vector3d ac = c - a;
+            for (int i = 3; i < points.Count && ab.Cross(ac).IsTiny(); i++) ac = points[i] - a;
 
             for (int i = 3; i < points.Count; i++)
             {
@@ -304,7 +305,7 @@ namespace MELLALOR.GALVARA.Extensions
 
             //Eigen
 
-            MathNet.Numerics.LinearAlgebra.Matrix<double> eigenvector = temp.Evd(MathNet.Numerics.LinearAlgebra.Symmetricity.Asymmetric).EigenVectors.Transpose();
+            MathNet.Numerics.LinearAlgebra.Matrix<double> eigenvector = temp.Evd(MathNet.Numerics.LinearAlgebra.Symmetricity.Symmetric).EigenVectors.Transpose();
 
             Vector3d cX = new Vector3d(eigenvector[0, 0], eigenvector[0, 1], eigenvector[0, 2]);
             Vector3d cY = new Vector3d(eigenvector[1, 0], eigenvector[1, 1], eigenvector[1, 2]);

@@ -7,9 +7,10 @@ namespace MELLALOR.GALVARA.Extensions
     public static class ExtensionsTransform
     {
         /// <summary>
-        /// Builds a frame whose rows are the unit X, derived Y and unit Z axes, with the origin in
-        /// the translation column. The axes are not re-orthogonalised, so xAxis and zAxis must
-        /// already be perpendicular for the rows to form a rotation.
+        /// Builds a frame whose rows are the unit X, derived Y and unit Z axes; the translation
+        /// column takes the origin off first, so a point maps to its coordinates in the frame. The
+        /// axes are not re-orthogonalised, so xAxis and zAxis must already be perpendicular for the
+        /// rows to form a rotation.
         /// </summary>
         public static Transform From(Rhino.Geometry.Point3d origin, Rhino.Geometry.Vector3d xAxis, Rhino.Geometry.Vector3d zAxis)
         {
@@ -33,9 +34,9 @@ namespace MELLALOR.GALVARA.Extensions
                 M21 = zAxisUnit.Y,
                 M22 = zAxisUnit.Z,
 
-                M03 = origin.X,
-                M13 = origin.Y,
-                M23 = origin.Z
+                M03 = -xAxisUnit.Dot(origin.ToVector3d()),
+                M13 = -crossZX.Dot(origin.ToVector3d()),
+                M23 = -zAxisUnit.Dot(origin.ToVector3d())
             };
         }
     }

@@ -166,13 +166,14 @@ namespace MELLALOR.GALVARA.Extensions
                 return true; // Three or fewer points are always coplanar
 
             // The first three points define the reference plane. If they are collinear, ab×ac is
-            // zero and every triple product is 0, so the result is always true.
+            // zero and would pass every point, so c moves on to the first point off line ab.
             Vector3d a = points[0];
             Vector3d b = points[1];
             Vector3d c = points[2];
 
             Vector3d ab = b - a;
             Vector3d ac = c - a;
+            for (int i = 3; i < points.Count && ab.Cross(ac).IsTiny(); i++) ac = points[i] - a;
 
             for (int i = 3; i < points.Count; i++)
             {

@@ -308,8 +308,7 @@ namespace MELLALOR.GALVARA.Meshing
         /// <returns>Outer and inner boundaries.</returns>
         public List<Euclidean.Polygon2d> GetPolygons()
         {
-            // Split resets this flag without rebuilding _edges, so the edges are rebuilt here
-            // before tracing.
+            // The constructors and Split build the edges; they are rebuilt here only if undefined.
             if (!_isEdgesAreDefined)
             {
                 InitEdges();
@@ -559,6 +558,7 @@ namespace MELLALOR.GALVARA.Meshing
             _isMeanCalculated = false;
             _isAreamomentsCalculated = false;
             _isEdgesAreDefined = false;
+            InitEdges();
         }
 
         private void SplitQuadRecursive(Face2d face, double maxSize)
@@ -656,8 +656,9 @@ namespace MELLALOR.GALVARA.Meshing
                     SplitTriangleRecursive(subface1, maxSize);
                     SplitTriangleRecursive(subface2, maxSize);
                 }
-                else if (!o1 && o2)
+                else
                 {
+                    // Also when neither midpoint is inside, as in a crossing quad.
                     var subface1 = new Face2d(face.A, face.B, face.D);
                     var subface2 = new Face2d(face.D, face.B, face.C);
                     SplitTriangleRecursive(subface1, maxSize);
