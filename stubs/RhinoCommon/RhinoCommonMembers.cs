@@ -41,7 +41,8 @@ namespace Rhino.Geometry
             /// <summary>
             /// Covers the area of a closed polyline, convex or concave, with triangles whose
             /// corners are its points, turned as the polyline runs. Null when the polyline is not
-            /// closed or has fewer than three distinct points.
+            /// closed, has fewer than three distinct points, encloses no area or cannot be cut into
+            /// triangles, as when it crosses itself.
             /// </summary>
             public static Mesh CreateFromClosedPolyline(Polyline polyline)
             {
@@ -60,7 +61,7 @@ namespace Rhino.Geometry
                     Point3d a = points[i], b = points[(i + 1) % points.Count];
                     normal += new Vector3d((a.Y - b.Y) * (a.Z + b.Z), (a.Z - b.Z) * (a.X + b.X), (a.X - b.X) * (a.Y + b.Y));
                 }
-                normal.Unitize();
+                if (!normal.Unitize()) return null;
                 var u = Vector3d.CrossProduct(Math.Abs(normal.X) < 0.9 ? Vector3d.XAxis : Vector3d.YAxis, normal);
                 u.Unitize();
                 var v = Vector3d.CrossProduct(normal, u);
@@ -73,7 +74,7 @@ namespace Rhino.Geometry
                 while (open.Count > 3)
                 {
                     int ear = Enumerable.Range(0, open.Count).FirstOrDefault(i => IsEar(flat, open, i), -1);
-                    if (ear < 0) break;
+                    if (ear < 0) return null;
                     mesh.Faces.AddFace(open[(ear + open.Count - 1) % open.Count], open[ear], open[(ear + 1) % open.Count]);
                     open.RemoveAt(ear);
                 }

@@ -86,6 +86,11 @@ namespace MELLALOR.GALVARA.GH.Components
             Polyline bottom = poly.GetMoved(plane.ZAxis.Normalized() * (thickness + dz + offset));
 
             Mesh meshTop = Mesh.CreateFromClosedPolyline(top);
+            if (meshTop == null)
+            {
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to create mesh from polyline.");
+                return;
+            }
             Mesh meshBottom = meshTop.GetMoved(plane.ZAxis.Normalized() * thickness);
 
             Mesh edge = new Mesh();
