@@ -37,9 +37,9 @@ namespace MELLALOR.GALVARA.Tests
             Assert.True(quad.IsValid);
             Assert.False(new Quad2d(P(0, 0), P(4, 0), P(4, 0), P(0, 2)).IsValid);
             var moments = Quad2d.GetAreaMoments(P(0, 0), P(4, 0), P(4, 2), P(0, 2));
-            Assert.Equal(4 * 8 / 12.0, moments.mx, 9);
-            Assert.Equal(2 * 64 / 12.0, moments.my, 9);
-            Assert.Equal(0, moments.area, 9);
+            Assert.Equal(4 * 8 / 12.0, moments.Ixx, 9);
+            Assert.Equal(2 * 64 / 12.0, moments.Iyy, 9);
+            Assert.Equal(0, moments.Ixy, 9);
 
             // Concave at B, so diagonal AC runs outside: triangle ABC is taken off CDA.
             var concave = new Quad2d(P(4, 0), P(1, 1), P(0, 4), P(0, 0));

@@ -47,7 +47,7 @@ namespace MELLALOR.GALVARA.GH.Components
             Line line = Line.Unset;
             double width = 0;
             double heigth = 0;
-            Vector3d vRotation = Vector3d.Unset;
+            Vector3d alignVector = Vector3d.Unset;
             int alignmentInt = 0;
 
             double Dx = 0;
@@ -61,7 +61,7 @@ namespace MELLALOR.GALVARA.GH.Components
             if (!DA.GetData(2, ref heigth)) return;
             // The align vector is required, because the section orientation comes only from this
             // vector.
-            if (!DA.GetData(3, ref vRotation)) return;
+            if (!DA.GetData(3, ref alignVector)) return;
             DA.GetData(4, ref alignmentInt);
             DA.GetData(5, ref Dx);
             DA.GetData(6, ref Dy);
@@ -72,7 +72,7 @@ namespace MELLALOR.GALVARA.GH.Components
             Vector3d x = line.Direction.Normalized();
             // The vector is used as given. Only its component perpendicular to the line affects
             // the plane, and a vector parallel to the line gives a degenerate cross product.
-            Vector3d y = vRotation;
+            Vector3d y = alignVector;
             // z is perpendicular to both the line and the align vector. It becomes the plane's Y
             // axis below, so the section width runs along it.
             Vector3d z = ExtensionsVector3d.Cross(x, y);

@@ -48,8 +48,8 @@ namespace MELLALOR.GALVARA.GH.Components
             int A = 0;
             double DX = 0;
             double DY = 0;
-            double Dss = 0;
-            double Dse = 0;
+            double offsetStart = 0;
+            double offsetEnd = 0;
 
             // Line and diameter are required, so the component produces no output unless both are
             // supplied.
@@ -59,15 +59,15 @@ namespace MELLALOR.GALVARA.GH.Components
             DA.GetData(3, ref A);
             DA.GetData(4, ref DX);
             DA.GetData(5, ref DY);
-            DA.GetData(6, ref Dss);
-            DA.GetData(7, ref Dse);
+            DA.GetData(6, ref offsetStart);
+            DA.GetData(7, ref offsetEnd);
 
             Plane plane = Extensions.GetBeamPlane(L, R);
             (Interval X, Interval Y) = D.GetSizesWithAlignment(D, (Alignment)A);
 
             // The start offset extends the beam backwards and the end offset forwards, so with
             // length 5, S = 1 and E = 2 the interval is [-1, 7], a length of 8.
-            Interval intervalx = new Interval(0 - Dss, L.Length + Dse);
+            Interval intervalx = new Interval(-offsetStart, L.Length + offsetEnd);
             // DX is taken off here because the origin shift below negates the Y bounds, so the
             // section moves by +DX along the plane's Y axis, as in the beam components.
             Interval intervaly = new Interval(X.T0 - DX, X.T1 - DX);

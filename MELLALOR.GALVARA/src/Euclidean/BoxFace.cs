@@ -76,11 +76,11 @@ namespace MELLALOR.GALVARA.Euclidean
         /// </summary>
         public bool HasSameNormal(BoxFace boxFace, double angleTolerance) 
         {
-            var distance = Math.Abs(this.Plane.Normal.AngleTo(boxFace.Plane.Normal));
-            var distanceOrther = Math.Abs(this.Plane.Normal.AngleTo(-boxFace.Plane.Normal));
+            var angle = Math.Abs(this.Plane.Normal.AngleTo(boxFace.Plane.Normal));
+            var angleToOpposite = Math.Abs(this.Plane.Normal.AngleTo(-boxFace.Plane.Normal));
 
-            if (distance <= angleTolerance) return true;
-            if (distanceOrther <= angleTolerance) return true;
+            if (angle <= angleTolerance) return true;
+            if (angleToOpposite <= angleTolerance) return true;
             return false;
         }
 

@@ -60,7 +60,7 @@ namespace MELLALOR.GALVARA.Euclidean
             return Math.Abs(area1 + area2);
         }
 
-        public static (double mx, double my, double area) GetAreaMoments(Point2d a, Point2d b, Point2d c, Point2d d)
+        public static (double Ixx, double Iyy, double Ixy) GetAreaMoments(Point2d a, Point2d b, Point2d c, Point2d d)
         {
             return new Polygon2d(new Point2d[] { a, b, c, d }).AreaMoments();
         }
@@ -140,10 +140,10 @@ namespace MELLALOR.GALVARA.Euclidean
                         // Lengths of the two lines joining opposite edge midpoints; the cut
                         // follows the shorter one. For A(0,0) B(4,0) C(4,1) D(0,1), ab-cd is 1 and
                         // bc-da is 4, so the 4-wide side is halved.
-                        var tic = ab.DistanceTo(cd);
-                        var tac = bc.DistanceTo(da);
+                        var abToCd = ab.DistanceTo(cd);
+                        var bcToDa = bc.DistanceTo(da);
 
-                        if (tic <= tac)
+                        if (abToCd <= bcToDa)
                         {
                             // horisontal arrnagement
                             var quad1 = new Quad2d(B, C, cd, ab);

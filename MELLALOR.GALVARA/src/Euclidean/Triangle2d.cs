@@ -50,7 +50,7 @@ namespace MELLALOR.GALVARA.Euclidean
         /// </summary>
         public static Point2d GetMid(Point2d p1, Point2d p2, Point2d p3) => (p1 + p2 + p3) / 3.0;
 
-        public static (double mx, double my, double area) GetAreaMoments(Point2d p1, Point2d p2, Point2d p3)
+        public static (double Ixx, double Iyy, double Ixy) GetAreaMoments(Point2d p1, Point2d p2, Point2d p3)
         {
             return new Polygon2d(new Point2d[] { p1, p2, p3 }).AreaMoments();
         }

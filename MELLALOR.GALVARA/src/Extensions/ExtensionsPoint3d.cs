@@ -293,7 +293,7 @@ namespace MELLALOR.GALVARA.Extensions
             covar.M21 = covar.M21 / points.Count;
             covar.M22 = covar.M22 / points.Count;
 
-            MathNet.Numerics.LinearAlgebra.Matrix<double> temp = MathNet.Numerics.LinearAlgebra.Matrix<double>.Build.DenseOfArray(new double[,]
+            MathNet.Numerics.LinearAlgebra.Matrix<double> covariance = MathNet.Numerics.LinearAlgebra.Matrix<double>.Build.DenseOfArray(new double[,]
 {
     { covar.M00, covar.M01, covar.M02 },
     { covar.M10, covar.M11, covar.M12 },
@@ -305,7 +305,7 @@ namespace MELLALOR.GALVARA.Extensions
 
             //Eigen
 
-            MathNet.Numerics.LinearAlgebra.Matrix<double> eigenvector = temp.Evd(MathNet.Numerics.LinearAlgebra.Symmetricity.Symmetric).EigenVectors.Transpose();
+            MathNet.Numerics.LinearAlgebra.Matrix<double> eigenvector = covariance.Evd(MathNet.Numerics.LinearAlgebra.Symmetricity.Symmetric).EigenVectors.Transpose();
 
             Vector3d cX = new Vector3d(eigenvector[0, 0], eigenvector[0, 1], eigenvector[0, 2]);
             Vector3d cY = new Vector3d(eigenvector[1, 0], eigenvector[1, 1], eigenvector[1, 2]);

@@ -320,14 +320,14 @@ namespace MELLALOR.GALVARA.Meshing
 
             // Tracks which boundary edges already belong to a path, so each naked edge appears in
             // exactly one outline.
-            var test = new Dictionary<int, bool>(boundaries.Count);
-            for (var i = 0; i < boundaries.Count; i++) test[boundaries[i].Index] = false;
+            var isInPath = new Dictionary<int, bool>(boundaries.Count);
+            for (var i = 0; i < boundaries.Count; i++) isInPath[boundaries[i].Index] = false;
             for (var i = 0; i < boundaries.Count; i++)
             {
                 var edge = boundaries[i];
                 var index = edge.Index;
-                if (test[index]) continue;
-                test[edge.Index] = true;
+                if (isInPath[index]) continue;
+                isInPath[edge.Index] = true;
                 var path = new List<Edge2d>();
                 path.Add(edge);
                 while (true)
@@ -338,13 +338,13 @@ namespace MELLALOR.GALVARA.Meshing
                         var edge_ = boundaries[j];
                         // discard itself
                         if (edge_.Index == edge.Index) continue;
-                        if (test[edge_.Index]) continue;
+                        if (isInPath[edge_.Index]) continue;
                         // Edges chain when they share any endpoint, whichever way round each edge
                         // is stored.
                         if (edge.P1 == edge_.P1 || edge.P2 == edge_.P2)
                         {
                             path.Add(edge_);
-                            test[edge_.Index] = true;
+                            isInPath[edge_.Index] = true;
                             edge = edge_;
                             found = true;
                             break;
@@ -352,7 +352,7 @@ namespace MELLALOR.GALVARA.Meshing
                         else if (edge.P1 == edge_.P2 || edge.P2 == edge_.P1)
                         {
                             path.Add(edge_);
-                            test[edge_.Index] = true;
+                            isInPath[edge_.Index] = true;
                             edge = edge_;
                             found = true;
                             break;
@@ -381,29 +381,29 @@ namespace MELLALOR.GALVARA.Meshing
                 List<Point2d> pts = new List<Point2d>(path.Count);
                 // Works out the shared vertex between the first two edges, so the walk can start
                 // from the other end of edge one.
-                var sk_pt = path[0].P2;
+                var walkPoint = path[0].P2;
                 var edge1 = path[0];
                 // Needs at least two edges in every path; a single-edge path makes this index out
                 // of range.
                 var edge2 = path[1];
                 if (edge1.P1 == edge2.P1)
                 {
-                    sk_pt = path[0].P1;
+                    walkPoint = path[0].P1;
                     pts.Add(_vertices[path[0].P1]);
                 }
                 else if (edge1.P1 == edge2.P2)
                 {
-                    sk_pt = path[0].P1;
+                    walkPoint = path[0].P1;
                     pts.Add(_vertices[path[0].P1]);
                 }
                 else if (edge1.P2 == edge2.P1)
                 {
-                    sk_pt = path[0].P2;
+                    walkPoint = path[0].P2;
                     pts.Add(_vertices[path[0].P2]);
                 }
                 else if (edge1.P2 == edge2.P2)
                 {
-                    sk_pt = path[0].P2;
+                    walkPoint = path[0].P2;
                     pts.Add(_vertices[path[0].P2]);
                 }
 
@@ -414,15 +414,15 @@ namespace MELLALOR.GALVARA.Meshing
                     var P2 = edge.P2;
                     // An edge touching neither end of the current walk point adds no vertex, so
                     // the polygon can end up with fewer points than the path has edges.
-                    if (sk_pt == P1)
+                    if (walkPoint == P1)
                     {
                         pts.Add(_vertices[P2]);
-                        sk_pt = P2;
+                        walkPoint = P2;
                     }
-                    else if (sk_pt == P2)
+                    else if (walkPoint == P2)
                     {
                         pts.Add(_vertices[P1]);
-                        sk_pt = P1;
+                        walkPoint = P1;
                     }
                 }
                 polygons.Add(new Polygon2d(pts));
@@ -467,14 +467,14 @@ namespace MELLALOR.GALVARA.Meshing
 
         public Rhino.Geometry.Mesh To3dMesh(Plane plane)
         {
-            Rhino.Geometry.Mesh _mesh = new Rhino.Geometry.Mesh();
+            Rhino.Geometry.Mesh mesh = new Rhino.Geometry.Mesh();
 
             for (int i = 0; i < _vertices.Count; i++)
             {
                 var p = _vertices[i];
                 // The 2D X maps to the negative plane Y and the 2D Y maps to plane Z; the plane X
                 // is always 0.
-                _mesh.Vertices.Add(plane.PointAt(0, -p.X, p.Y));
+                mesh.Vertices.Add(plane.PointAt(0, -p.X, p.Y));
             }
 
             for (int i = 0; i < _faces.Count; i++)
@@ -482,14 +482,14 @@ namespace MELLALOR.GALVARA.Meshing
                 var f = _faces[i];
                 if (f.IsQuad)
                 {
-                    _mesh.Faces.AddFace(new MeshFace(f.A, f.B, f.C, f.D));
+                    mesh.Faces.AddFace(new MeshFace(f.A, f.B, f.C, f.D));
                 }
                 else
                 {
-                    _mesh.Faces.AddFace(new MeshFace(f.A, f.B, f.C));
+                    mesh.Faces.AddFace(new MeshFace(f.A, f.B, f.C));
                 }
             }
-            return _mesh;
+            return mesh;
         }
 
         /// <summary>

@@ -59,9 +59,9 @@ namespace MELLALOR.GALVARA.Utility
         /// <param name="y">Offset from plane's origin in the direction of the z-axis</param>
         private static Mesh GetOffsetMesh(this Mesh mesh, Plane plane, float x, float y)
         {
-            var localpoint = plane;
-            localpoint.Origin = Point3d.Origin; // allows getting plane's direction in local space
-            var direction = localpoint.PointAt(0, x, y); // giving direction from plane's origin
+            var localPlane = plane;
+            localPlane.Origin = Point3d.Origin; // allows getting plane's direction in local space
+            var direction = localPlane.PointAt(0, x, y); // giving direction from plane's origin
             var movedMesh = mesh.GetMoved(direction.ToVector3f()); // can be used with a copy of a mesh
             return movedMesh;
         }
