@@ -72,7 +72,6 @@ namespace MELLALOR.GALVARA.GH.Components
             DA.GetData(8, ref offsetEnd);
 
 
-            Plane OPlane = plane;
             Alignment alignment = (Alignment)alignmentInt;
             (Interval widthInterval, Interval heigthInterval) = GeometricExtensions.GetSizesWithAlignment(width, heigth, alignment);
 
@@ -83,7 +82,7 @@ namespace MELLALOR.GALVARA.GH.Components
 
             // Domain order differs from the line-based components: width goes on plane X, height
             // on plane Y and length on plane Z.
-            Box beam = new Box(OPlane, yDomain, zDomain, xDomain);
+            Box beam = new Box(plane, yDomain, zDomain, xDomain);
 
             var lineDirection = plane.ZAxis.Normalized();
             // Half of xDomain, the full offset length, so the mid-line spans the whole solid along

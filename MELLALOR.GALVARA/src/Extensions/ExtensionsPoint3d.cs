@@ -230,8 +230,7 @@ namespace MELLALOR.GALVARA.Extensions
 
         public static double TripleProduct(this Point3d a, Point3d b, Point3d c)
         {
-            double result = a.Dot(ExtensionsVector3d.ToPoint3d(b.Cross(c)));
-            return result;
+            return a.Dot(ExtensionsVector3d.ToPoint3d(b.Cross(c)));
         }
 
         /// <summary>

@@ -205,8 +205,7 @@ namespace MELLALOR.GALVARA.Extensions
 
         public static double TripleProduct(this Vector3d a, Vector3d b, Vector3d c)
         {
-            var num = a.Dot(b.Cross(c));
-            return num;
+            return a.Dot(b.Cross(c));
         }
 
         public static double DotProduct(this Vector3d a, Vector3d b) => a.Dot(b);

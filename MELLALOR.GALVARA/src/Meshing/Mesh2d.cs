@@ -369,8 +369,7 @@ namespace MELLALOR.GALVARA.Meshing
                 paths.Add(path);
             }
 
-            var polygons = GeneratePolygons(paths);
-            return polygons;
+            return GeneratePolygons(paths);
         }
 
         private List<Polygon2d> GeneratePolygons(List<List<Edge2d>> paths)

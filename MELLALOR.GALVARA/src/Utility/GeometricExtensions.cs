@@ -62,8 +62,7 @@ namespace MELLALOR.GALVARA.Utility
             var localPlane = plane;
             localPlane.Origin = Point3d.Origin; // allows getting plane's direction in local space
             var direction = localPlane.PointAt(0, x, y); // giving direction from plane's origin
-            var movedMesh = mesh.GetMoved(direction.ToVector3f()); // can be used with a copy of a mesh
-            return movedMesh;
+            return mesh.GetMoved(direction.ToVector3f()); // can be used with a copy of a mesh
         }
 
         /// <summary>
@@ -73,8 +72,7 @@ namespace MELLALOR.GALVARA.Utility
         private static Polyline[] GetOffset(this Polyline[] polylines, Plane plane, float y, float z)
         {
             var direction = plane.PointAt(0, y, z) - plane.Origin;
-            var movedPolylines = polylines.GetMoved(direction);
-            return movedPolylines;
+            return polylines.GetMoved(direction);
         }
 
 
@@ -85,8 +83,7 @@ namespace MELLALOR.GALVARA.Utility
         private static Polyline GetOffset(this Polyline polyline, Plane plane, double y, double z)
         {
             var direction = plane.PointAt(0, y, z) - plane.Origin;
-            var movedPolyline = polyline.GetMoved(direction);
-            return movedPolyline;
+            return polyline.GetMoved(direction);
         }
 
         /// <summary>

@@ -51,13 +51,11 @@ namespace MELLALOR.GALVARA.Utility
         {
             if (typeNameHandling)
             {
-                T obj = JsonConvert.DeserializeObject<T>(jsonText, _deserializeSettingsWithTypeNameHandling);
-                return obj;
+                return JsonConvert.DeserializeObject<T>(jsonText, _deserializeSettingsWithTypeNameHandling);
             }
             else
             {
-                T obj = JsonConvert.DeserializeObject<T>(jsonText, _deserializeSettings);
-                return obj;
+                return JsonConvert.DeserializeObject<T>(jsonText, _deserializeSettings);
             }
 
         }
@@ -82,23 +80,18 @@ namespace MELLALOR.GALVARA.Utility
 
         private static JsonSerializerSettings DeserializeSettingsWithTypeNameHandling()
         {
-            var settings = new JsonSerializerSettings
+            return new JsonSerializerSettings
             {
                 TypeNameHandling = TypeNameHandling.All
             };
-
-            return settings;
         }
 
         private static JsonSerializerSettings DeserializeSettings()
         {
-            var settings = new JsonSerializerSettings
+            return new JsonSerializerSettings
             {
                 TypeNameHandling = TypeNameHandling.None
             };
-
-            return settings;
-
         }
     }
 }

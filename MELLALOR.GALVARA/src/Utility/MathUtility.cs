@@ -10,7 +10,7 @@ namespace MELLALOR.GALVARA.Utility
 
         public static int Abs(this int value) => Math.Abs(value);
         public static double Abs(this double value) => Math.Abs(value);
-        public static float Abs(this float value) => (float)Math.Abs(value);
+        public static float Abs(this float value) => Math.Abs(value);
         public static decimal Abs(this decimal value) => Math.Abs(value);
 
         public static double Pow(this int value, double pow) => Math.Pow(value, pow);

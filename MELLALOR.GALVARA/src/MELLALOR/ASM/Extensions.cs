@@ -8,9 +8,8 @@ namespace MELLALOR.ASM
         public static double Rounded(this double value, int digits) => Math.Round(value, digits);
         public static bool IsCloseEnough(this Point3d point, Point3d other, double tolerance = 1e-3)
         {
-            double dist = point.DistanceTo(other);
             // A distance exactly equal to the tolerance still counts as close enough.
-            if (dist <= tolerance) return true; else return false;
+            return point.DistanceTo(other) <= tolerance;
         }
     }
 }
