@@ -1,6 +1,4 @@
 using Rhino.Geometry;
-using MELLALOR.GALVARA;
-using System.Runtime.CompilerServices;
 
 namespace MELLALOR.GALVARA
 {

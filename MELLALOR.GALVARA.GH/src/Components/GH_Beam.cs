@@ -1,5 +1,4 @@
 using Grasshopper.Kernel;
-using Rhino.DocObjects;
 using Rhino.Geometry;
 using System;
 using System.Drawing;

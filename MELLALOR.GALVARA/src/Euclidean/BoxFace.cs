@@ -2,14 +2,9 @@ using Rhino.Geometry;
 
 using System;
 using System.Diagnostics;
-using System.Runtime.CompilerServices;
-using System.Security.AccessControl;
-using System.Security.Cryptography;
 
 using MELLALOR.GALVARA.Euclidean.Polyhedrons;
 using MELLALOR.GALVARA.Extensions;
-
-using static System.Net.Mime.MediaTypeNames;
 
 namespace MELLALOR.GALVARA.Euclidean
 {

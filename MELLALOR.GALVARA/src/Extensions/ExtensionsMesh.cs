@@ -1,7 +1,6 @@
 using Rhino;
 using Rhino.Geometry;
 using Newtonsoft.Json;
-using System.Collections.Concurrent;
 
 namespace MELLALOR.GALVARA.Extensions
 {
