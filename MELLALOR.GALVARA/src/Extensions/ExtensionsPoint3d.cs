@@ -241,19 +241,19 @@ namespace MELLALOR.GALVARA.Extensions
         internal static Transform ToTransform(this IList<Point3d> points)
         {
             Vector3d X = (points[1] - points[0]).Normalized();
-            Vector3d zUnitizedPlaneNormal = new Vector3d();
+            Vector3d direction = new Vector3d();
 
             for (int i = 2; i < points.Count; i++)
             {
-                zUnitizedPlaneNormal = (points[i] - points[1]).Normalized();
-                double dot = Vector3d.Multiply(zUnitizedPlaneNormal, X);
+                direction = (points[i] - points[1]).Normalized();
+                double dot = Vector3d.Multiply(direction, X);
                 if (dot is > -0.999999 and < 0.999999)
                 {
                     break;
                 }
             }
-            Vector3d Y = Vector3d.CrossProduct(zUnitizedPlaneNormal, X);
-            return ExtensionsTransform.From(points[0], X, Y);
+            Vector3d normal = Vector3d.CrossProduct(direction, X);
+            return ExtensionsTransform.From(points[0], X, normal);
         }
         /// <summary>
         /// Best-fit box: eigenvectors of the point covariance give the axes, and the extents along
